@@ -157,6 +157,8 @@ public class Plugin : BasePlugin
         // SaveOnConfigSet was turned off above, so this single write is what puts newly bound
         // entries and their defaults into the file.
         Config.Save();
+        // From here on, a value changed in the menu or by a preset is written straight away.
+        Config.SaveOnConfigSet = true;
         L.LogInfo($"Big Walk Trainer loaded. {MenuKey.Value} opens the menu.");
     }
 }

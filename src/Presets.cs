@@ -37,7 +37,7 @@ internal static class Presets
     /// Only entries in the listed sections. Keys, spawn, host and client settings are never read or
     /// written here.
     /// </summary>
-    private static IEnumerable<ConfigEntryBase> Entries() =>
+    internal static IEnumerable<ConfigEntryBase> Entries() =>
         Plugin.Cfg.Keys.Where(d => Sections.Contains(d.Section)).Select(d => Plugin.Cfg[d]);
 
     private static string Id(ConfigEntryBase e) => e.Definition.Section + "." + e.Definition.Key;

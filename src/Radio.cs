@@ -74,6 +74,44 @@ internal static class Radio
         return "someone";
     }
 
+    /// <summary>
+    /// About twice a second, the nearest receiving walkie is pointed at your camera; anything else
+    /// puts the last one back.
+    /// </summary>
+    public static void Update()
+    {
+        var cam = Camera.main;
+        if (!Plugin.RadioAnywhere.Value || !Spawner.InGame || cam == null)
+        {
+            Restore();
+            current = null;
+            Status = Plugin.RadioAnywhere.Value ? "Not in a game." : "Off.";
+            return;
+        }
+        if (Time.unscaledTime < nextScan) return;
+        nextScan = Time.unscaledTime + 0.5f;
+
+        var ear = cam.transform.position;
+        var best = Pick(ear, out int total);
+        if (best != current) Restore();
+        current = best;
+        if (best == null) { Status = total == 0 ? "No walkie-talkie in the world." : "No walkie-talkie is receiving."; return; }
+        if ((best.transform.position - ear).magnitude <= NearEnough)
+        {
+            Restore();
+            Status = $"Hearing {Speaker(best)} on a walkie-talkie next to you.";
+            return;
+        }
+        try
+        {
+            var src = best.voicePlayer.SourceController;
+            if (hijacked == null) { hijacked = src; savedFollow = src.FollowTransform; }
+            src.FollowTransform = cam.transform;
+            Status = $"Hearing {Speaker(best)} through a walkie-talkie.";
+        }
+        catch (Exception) { Status = "Couldn't reach that walkie-talkie."; }
+    }
+
     private static void Restore()
     {
         // Nothing was retargeted, so there is nothing to put back.

@@ -53,6 +53,49 @@ internal static class Voices
         changed.Clear();
     }
 
+    /// <summary>
+    /// Finds who you are looking at, then switches each listened player's voice to 2D at your camera
+    /// and puts back the ones no longer listened to.
+    /// </summary>
+    public static void Update()
+    {
+        var cam = Camera.main;
+        if (!Spawner.InGame || cam == null) { Watching = null; RestoreAll(); return; }
+
+        var eye = cam.transform;
+        Watching = null;
+        float best = 5f;   // degrees from the centre of the view
+        foreach (var t in WorldScanner.Players)
+        {
+            if (t.Player == null) continue;
+            float a = Vector3.Angle(eye.forward, t.Player.transform.position + Vector3.up - eye.position);
+            if (a < best) { best = a; Watching = t.Player; }
+        }
+
+        if (Time.unscaledTime >= nextScan)
+        {
+            nextScan = Time.unscaledTime + 1f;
+            controls = new List<PlayerVoicePlaybackControl>(WorldScanner.FindActive<PlayerVoicePlaybackControl>());
+        }
+        foreach (var c in controls)
+        {
+            if (c == null) continue;
+            bool on = IsListening(c.player) || (Plugin.ListenWhileWatching.Value && Watching != null && c.player == Watching);
+            try
+            {
+                if (on)
+                {
+                    if (!changed.ContainsKey(c.Pointer))
+                        changed[c.Pointer] = new Saved { Control = c, TwoD = c.TwoDMode, Follow = c.SourceController?.FollowTransform };
+                    c.TwoDMode = true;
+                    if (c.SourceController != null) c.SourceController.FollowTransform = eye;
+                }
+                else if (changed.Remove(c.Pointer, out var s)) Restore(s);
+            }
+            catch (Exception) { }
+        }
+    }
+
     public static readonly HashSet<nint> Listening = new();
     private static readonly Dictionary<nint, Saved> changed = new();
     private static List<PlayerVoicePlaybackControl> controls = new();
