@@ -12,7 +12,8 @@ new BigWalkTrainer.Plugin().Load();
 Host.Frame();
 for (string line; (line = Console.ReadLine()) != null;)
 {
-    var (command, rest) = line.Trim().IndexOf(' ') is > 0 and var sp ? (line.Trim()[..sp], line.Trim()[(sp + 1)..]) : (line.Trim(), "");
+    var words = line.Trim().Split(' ', 2);
+    var (command, rest) = (words[0], words.Length > 1 ? words[1] : "");
     float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
     KeyCode Key() => Enum.Parse<KeyCode>(rest, true);
     try
@@ -47,10 +48,7 @@ for (string line; (line = Console.ReadLine()) != null;)
             default: Console.WriteLine($"unknown command: {command}"); break;
         }
     }
-    catch (Exception e) when (e is FormatException or ArgumentException or IndexOutOfRangeException)
-    {
-        Console.WriteLine($"can't read \"{line}\": {e.Message}");
-    }
+    catch (Exception e) { Console.WriteLine($"can't run \"{line}\": {e.Message}"); }
 }
 
 /// <summary>The small world: you, Ann 50 m away talking on a walkie-talkie, gourds and a big key, the sky,
@@ -63,8 +61,8 @@ public static class World
     public static void Build()
     {
         Host.Reset();
-        Box("Ground", new Vector3(0, -1, 0), new Vector3(2000, 2, 2000));
-        Box("Wall", new Vector3(0, 0, 20), new Vector3(10, 3, 1)).center = new Vector3(0, 1.5f, 0);
+        Box("Ground", new Vector3(0, -2, 0), new Vector3(2000, 2, 2000));
+        Box("Wall", new Vector3(0, 0, 20), new Vector3(10, 3, 1));
         WorldManager.localPlayerCharacter = You = Player("You", Vector3.zero);
         Ann = Player("Ann", new Vector3(0, 0, 50));
         var cam = new GameObject("Main Camera");
@@ -98,17 +96,17 @@ public static class World
         NetworkServer.active = NetworkClient.active = true;
     }
 
-    static BoxCollider Box(string name, Vector3 at, Vector3 size)
+    /// <summary>A box standing on the point.</summary>
+    static GameObject Box(string name, Vector3 at, Vector3 size)
     {
         var box = new GameObject(name).AddComponent<BoxCollider>();
-        (box.transform.position, box.size) = (at, size);
-        return box;
+        (box.transform.position, box.size, box.center) = (at, size, new Vector3(0, size.y / 2, 0));
+        return box.gameObject;
     }
 
     public static Prop Prop(string name, Vector3 at)
     {
-        var prop = Box(name, at, new Vector3(1, 1, 1)).gameObject.AddComponent<Prop>();
-        prop.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+        var prop = Box(name, at, new Vector3(1, 1, 1)).AddComponent<Prop>();
         prop.propName = name;
         return prop;
     }

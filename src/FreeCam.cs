@@ -27,8 +27,8 @@ internal static class FreeCam
     public static void ToggleFly()
     {
         if (Flying) { Stop("Landed"); return; }
-        if (!Active) Start(true);
-        else { Flying = true; Carry(true); Hud.Toast("Flying"); }
+        if (Active) Stop(null);
+        Start(true);
     }
 
     /// <summary>While in free cam: your character is moved to the camera and free cam ends.</summary>

@@ -18,7 +18,6 @@ internal static class Hud
     {
         toast = text;
         toastUntil = Time.unscaledTime + 3f;
-        Plugin.L.LogInfo(text);
     }
 
     /// <summary>GUI position of a world point, only when it is in front of the camera.</summary>
@@ -70,11 +69,10 @@ internal static class Hud
                 float d = Vector3.Distance(eye, feet);
                 if (d > Plugin.EspMaxDistance.Value || !OnScreen(cam, feet, out var low) || !OnScreen(cam, feet + Vector3.up * 1.9f, out var high)) continue;
                 float h = Math.Max(low.y - high.y, 4f), w = h / 2;
+                // See-through, so the player stays visible inside the box.
                 var prev = GUI.color;
-                GUI.color = Theme.Accent;
-                foreach (var edge in new[] { new Rect(low.x - w / 2, high.y, w, 1), new Rect(low.x - w / 2, low.y, w, 1),
-                    new Rect(low.x - w / 2, high.y, 1, h), new Rect(low.x + w / 2, high.y, 1, h) })
-                    GUI.DrawTexture(edge, Theme.PillTex);
+                GUI.color = new Color(1, 1, 1, 0.35f);
+                GUI.Box(new Rect(low.x - w / 2, high.y, w, h), "", Theme.BadgeAccent);
                 GUI.color = prev;
                 GUI.Label(new Rect(low.x - w / 2, high.y - 22, 220, 20), $"{t.Name} {d:0} m", Theme.HudText);
             }

@@ -1,8 +1,7 @@
 // Stand-in for the game Big Walk (global namespace), its Enviro sky manager and its Mirror networking:
 // plain classes with the members the plug-in calls. The player mover walks the local player on flat ground
-// at y = 0; the methods the plug-in patches are never inlined, so the patches always run.
+// at y = 0.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class WorldManager { public static PlayerCharacter localPlayerCharacter; }
@@ -23,15 +22,14 @@ public class PlayerMover : MonoBehaviour
     public bool knockedDown;
     float peakY;
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public Vector2 GetMoveInput() => new((Input.GetKey(KeyCode.D) ? 1 : 0) - (Input.GetKey(KeyCode.A) ? 1 : 0),
         (Input.GetKey(KeyCode.W) ? 1 : 0) - (Input.GetKey(KeyCode.S) ? 1 : 0));
-    [MethodImpl(MethodImplOptions.NoInlining)] public float GetMoveSpeed() => 5f;
-    [MethodImpl(MethodImplOptions.NoInlining)] public float GetJumpForce() => 5f;
-    [MethodImpl(MethodImplOptions.NoInlining)] public bool CanJump() => GetComponent<PlayerGround>().isGrounded;
-    [MethodImpl(MethodImplOptions.NoInlining)] public float GetGravity() => 9.81f;
+    public float GetMoveSpeed() => 5f;
+    public float GetJumpForce() => 5f;
+    public bool CanJump() => GetComponent<PlayerGround>().isGrounded;
+    public float GetGravity() => 9.81f;
     /// <summary>A drop of more than 8 m knocks you down.</summary>
-    [MethodImpl(MethodImplOptions.NoInlining)] public void OnLanded(float drop) { if (drop > 8f) knockedDown = true; }
+    public void OnLanded(float drop) { if (drop > 8f) knockedDown = true; }
 
     void Update()
     {
@@ -57,7 +55,7 @@ public class PlayerMover : MonoBehaviour
     }
 }
 
-public class PlayerHands : MonoBehaviour { [MethodImpl(MethodImplOptions.NoInlining)] public float GetThrowPower() => 10f; }
+public class PlayerHands : MonoBehaviour { public float GetThrowPower() => 10f; }
 
 /// <summary>On the main camera: turns you and the camera with the mouse and keeps the camera at your eyes.</summary>
 public class PlayerCamera : MonoBehaviour
@@ -103,7 +101,7 @@ public class TextChat : MonoBehaviour
     /// <summary>Sent to the host; and the chat lines that players see.</summary>
     public readonly List<string> sent = new(), lines = new();
     public void Send(string text) => sent.Add(text);
-    [MethodImpl(MethodImplOptions.NoInlining)] public void Receive(string sender, string text) => lines.Add($"{sender}: {text}");
+    public void Receive(string sender, string text) => lines.Add($"{sender}: {text}");
 }
 
 namespace Enviro

@@ -1,6 +1,5 @@
-// Stand-in for Unity's player loop, keyboard, mouse and screen. Frame() advances Time by 1/60 s, calls
-// Start (once), Update and then OnGUI on every enabled behaviour of active objects in the order they were
-// added, and keeps what GUI drew as Screen. Keys, mouse movement, clicks, typing and sliders come in here.
+// Stand-in for Unity's player loop, keyboard, mouse and screen. Frame() advances Time by 1/60 s, calls Start
+// (once), Update, then OnGUI on enabled behaviours of active objects in the order added, and keeps the drawing.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +9,7 @@ public static class Host
 {
     public record Drawn(string Kind, string Text, Rect Rect);
 
-    /// <summary>What the last frame drew: labels, buttons, fields, boxes and textures with their rectangles.</summary>
+    /// <summary>What the last frame drew: labels, buttons, fields, boxes and textures.</summary>
     public static List<Drawn> Screen { get; private set; } = new();
     static List<Drawn> drawing = new();
     internal static readonly HashSet<KeyCode> pressed = new(), held = new();
@@ -21,15 +20,12 @@ public static class Host
     static bool slideArmed;
     static readonly HashSet<Object> started = new();
 
-    /// <summary>Pressed during the next frame only.</summary>
+    /// <summary>Keys, mouse (degrees), typing into the next field, the next slider after a label: next frame only.</summary>
     public static void Press(KeyCode k) => pressed.Add(k);
     public static void Hold(KeyCode k) => held.Add(k);
     public static void Release(KeyCode k) => held.Remove(k);
-    /// <summary>Mouse movement during the next frame, in degrees.</summary>
     public static void Look(float yaw, float pitch) => mouse = new Vector2(yaw, pitch);
-    /// <summary>The next text field drawn gets this text.</summary>
     public static void Type(string text) => typed = text;
-    /// <summary>The next slider drawn after a label with this text is moved to value.</summary>
     public static void Slide(string label, float value) => (slideLabel, slide) = (label, value);
 
     /// <summary>Clicks, during the next frame, the middle of what the last frame drew with this text (buttons first).</summary>
@@ -60,7 +56,6 @@ public static class Host
         }
     }
 
-    /// <summary>An empty world: every object destroyed, nothing held.</summary>
     public static void Reset()
     {
         foreach (var o in Object.Live.ToList()) Object.Destroy(o);

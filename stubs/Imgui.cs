@@ -1,6 +1,5 @@
-// Stand-in for Unity's IMGUI (GUI, GUIStyle, GUIContent, Texture2D and their enums): styles keep the values
-// they are given, and what is drawn is recorded by Host as the frame's screen. Clicks, typed text and slider
-// values come in through Host.
+// Stand-in for Unity's IMGUI (GUI, GUIStyle, GUIContent, Texture2D): styles keep the values they are given,
+// what is drawn is recorded by Host as the frame's screen, and clicks, typing and sliders come from Host.
 using System;
 using System.Collections.Generic;
 
@@ -19,9 +18,8 @@ public struct Rect
     public float x, y, width, height;
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     public float xMax => x + width;
-    public float yMax => y + height;
     public Vector2 center => new(x + width / 2, y + height / 2);
-    public bool Contains(Vector2 p) => p.x >= x && p.x <= xMax && p.y >= y && p.y <= yMax;
+    public bool Contains(Vector2 p) => p.x >= x && p.x <= xMax && p.y >= y && p.y <= y + height;
     public override string ToString() => $"({x:0}, {y:0} {width:0}x{height:0})";
 }
 
@@ -72,16 +70,13 @@ public class GUIStyle
     public GUIStyle() { }
     public GUIStyle(GUIStyle other)
     {
-        (fontSize, fontStyle, alignment, wordWrap, clipping, fixedWidth, fixedHeight) =
-            (other.fontSize, other.fontStyle, other.alignment, other.wordWrap, other.clipping, other.fixedWidth, other.fixedHeight);
-        (border, padding, margin) = (other.border, other.padding, other.margin);
-        GUIStyleState Copy(GUIStyleState s) => new() { background = s.background, textColor = s.textColor };
-        (normal, hover, active, focused, onNormal) = (Copy(other.normal), Copy(other.hover), Copy(other.active), Copy(other.focused), Copy(other.onNormal));
+        foreach (var f in typeof(GUIStyle).GetFields())
+            f.SetValue(this, f.GetValue(other) is GUIStyleState s ? new GUIStyleState { background = s.background, textColor = s.textColor } : f.GetValue(other));
     }
 
     public static GUIStyle none => new();
 
-    /// <summary>About half the font size a character, plus the padding.</summary>
+    // About half the font size a character, plus the padding.
     public Vector2 CalcSize(GUIContent content) =>
         new(content.text.Length * fontSize * 0.55f + padding.left + padding.right, fontSize * 1.3f + padding.top + padding.bottom);
 }

@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine's core (objects, components, maths, camera, physics, input, time), only the
-// members the plug-in calls. Host.cs drives it frame by frame. Unity's rules the plug-in relies on are kept:
-// a destroyed Object equals null, Pointer identifies an object, FindObjectsOfType returns active ones only.
+// Stand-in for UnityEngine's core (objects, maths, camera, physics, input, time): only what the plug-in calls.
+// Kept from Unity: a destroyed Object equals null, Pointer identifies it, FindObjectsOfType finds active ones.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +12,13 @@ public class Object
     static long next;
     internal bool destroyed;
     public IntPtr Pointer { get; private set; } = new IntPtr(++next);
-    public string name;
+    public virtual string name { get; set; }
 
     public Object() => Live.Add(this);
 
     static bool Dead(Object o) => o is null || o.destroyed;
     public static bool operator ==(Object a, Object b) => Dead(a) ? Dead(b) : !Dead(b) && a.Pointer == b.Pointer;
     public static bool operator !=(Object a, Object b) => !(a == b);
-    public static implicit operator bool(Object o) => !Dead(o);
 
     public static void Destroy(Object o)
     {
@@ -30,11 +28,9 @@ public class Object
         if (o is GameObject g) foreach (var c in g.components) Destroy(c);
     }
 
-    /// <summary>Active objects only, in the order they were made.</summary>
     public static T[] FindObjectsOfType<T>() where T : Object =>
         Live.OfType<T>().Where(o => o is GameObject g ? g.activeSelf : o is Component c && c.gameObject.activeSelf).ToArray();
 
-    /// <summary>A copy of the object with copies of its components, placed and active.</summary>
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         var g = new GameObject(original.name + "(Clone)");
@@ -72,7 +68,6 @@ public class GameObject : Object
         var t = typeof(T);
         var c = (T)(t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : Activator.CreateInstance(t, IntPtr.Zero));
         c.gameObject = this;
-        c.name = name;
         components.Add(c);
         return c;
     }
@@ -83,6 +78,7 @@ public class GameObject : Object
 public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
+    public override string name { get => gameObject.name; set => gameObject.name = value; }
     public Transform transform => gameObject.transform;
     public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 }
@@ -112,17 +108,11 @@ public class Collider : Component { }
 /// <summary>An axis-aligned box around the object's position, which Physics.Raycast tests against.</summary>
 public class BoxCollider : Collider { public Vector3 center, size = new(1, 1, 1); }
 
-public struct RaycastHit
-{
-    public Vector3 point;
-    public float distance;
-    public Collider collider;
-    public Transform transform => collider.transform;
-}
+public struct RaycastHit { public Vector3 point; public float distance; public Collider collider; }
 
 public static class Physics
 {
-    /// <summary>The nearest box the ray enters within maxDistance (slab test).</summary>
+    // The nearest box the ray enters within maxDistance (slab test).
     public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
     {
         hit = default;
@@ -151,7 +141,7 @@ public class Camera : Behaviour
     public float fieldOfView = 60f;
     public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
 
-    /// <summary>Perspective projection: pixels from the bottom-left, z = depth in front of the camera.</summary>
+    // Pixels from the bottom-left; z is the depth in front of the camera.
     public Vector3 WorldToScreenPoint(Vector3 p)
     {
         var d = p - transform.position;
@@ -161,7 +151,7 @@ public class Camera : Behaviour
     }
 }
 
-public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+public enum RenderMode { ScreenSpaceOverlay, WorldSpace = 2 }
 
 public class Canvas : Behaviour { public bool isRootCanvas = true; public RenderMode renderMode; }
 
@@ -179,19 +169,15 @@ public static class Time
 
 public enum KeyCode
 {
-    None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
-    UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-    F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-    RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-    Mouse0 = 323, Mouse1, Mouse2,
+    None, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Delete = 127,
+    Insert = 277, F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, LeftShift = 304, LeftControl = 306, LeftAlt = 308, Mouse2 = 325,
 }
 
 public static class Input
 {
     public static bool GetKeyDown(KeyCode k) => Host.pressed.Contains(k);
     public static bool GetKey(KeyCode k) => Host.held.Contains(k) || Host.pressed.Contains(k);
-    /// <summary>"Mouse X" / "Mouse Y": this frame's mouse movement, in degrees of turn.</summary>
+    // "Mouse X" / "Mouse Y": this frame's mouse movement, in degrees of turn.
     public static float GetAxis(string axis) => axis == "Mouse X" ? Host.mouse.x : axis == "Mouse Y" ? Host.mouse.y : 0f;
 }
 
@@ -226,7 +212,7 @@ public struct Vector3
     public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
 }
 
-/// <summary>Kept as Euler angles in degrees; rotates a vector about Z, then X, then Y, as Unity does.</summary>
+/// <summary>Euler angles in degrees; rotates a vector about Z, then X, then Y, as Unity does.</summary>
 public struct Quaternion
 {
     public Vector3 eulerAngles;
@@ -256,7 +242,6 @@ public static class Mathf
 {
     public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
     public static float Max(float a, float b) => Math.Max(a, b);
-    public static float Min(float a, float b) => Math.Min(a, b);
     public static float Abs(float a) => Math.Abs(a);
     public static float Sqrt(float a) => MathF.Sqrt(a);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);

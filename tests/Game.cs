@@ -12,9 +12,12 @@ static class Game
 {
     public static void Start()
     {
+        if (Menu.Open) Press(KeyCode.Insert);
         Mirror.NetworkClient.active = false;
         Host.Frame();
         if (Directory.Exists(Paths.ConfigPath)) Directory.Delete(Paths.ConfigPath, true);
+        // A new game process has no patches yet.
+        new HarmonyLib.Harmony(Plugin.Guid).UnpatchAll(Plugin.Guid);
         World.Build();
         new Plugin().Load();
         Host.Frame(70);
@@ -24,6 +27,12 @@ static class Game
     {
         Host.Press(key);
         Host.Frame();
+    }
+
+    public static void Open(string page)
+    {
+        Press(KeyCode.Insert);
+        Click(page);
     }
 
     public static void Click(string text)

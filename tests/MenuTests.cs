@@ -9,8 +9,7 @@ public class MenuTests
     public void InsertOpensTheMenuAndAToggleChangesItsSetting()
     {
         Game.Start();
-        Game.Press(KeyCode.Insert);
-        Game.Click("Player");
+        Game.Open("Player");
         Game.Click("No Fall");
         Assert.True(Plugin.NoFall.Value);
         Game.Press(KeyCode.Insert);
@@ -22,8 +21,7 @@ public class MenuTests
     {
         Game.Start();
         Plugin.SpeedMult.Value = 2f;
-        Game.Press(KeyCode.Insert);
-        Game.Click("Presets");
+        Game.Open("Presets");
         Host.Type("Fast");
         Game.Click("Save");
         (Plugin.SpeedMult.Value, Plugin.MaxSpawned.Value, Plugin.MenuKey.Value) = (1f, 7, KeyCode.F1);
@@ -65,14 +63,12 @@ public class MenuTests
     public void HeldTimeStaysWhileTheSkyWouldMoveOn()
     {
         Game.Start();
-        Game.Press(KeyCode.Insert);
-        Game.Click("Photo");
+        Game.Open("Photo");
         Game.Click("Hold time of day");
         Host.Slide("Hour", 18.5f);
         Host.Frame(600);
         Assert.True(Game.Shows("18:30"));
         Assert.Equal(18.5f, Enviro.EnviroManager.instance.Time.GetTimeOfDay());
         Game.Click("Hold time of day");
-        Game.Press(KeyCode.Insert);
     }
 }

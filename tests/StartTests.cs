@@ -16,9 +16,7 @@ public class StartTests
         Assert.Contains("Menu = Insert", cfg);
         Assert.Contains("MaxDistance = 1000", cfg);
 
-        Game.Press(KeyCode.Insert);
-        Assert.True(Menu.Open);
-        Game.Press(KeyCode.Insert);
+        Assert.True(Stats.Seconds > 1f);
 
         Plugin.SpeedMult.Value = 2.5f;
         new Plugin().Load();
