@@ -51,7 +51,7 @@ internal static class Extras
         if (me != null)
         {
             if (PlayerFrozen) { me.transform.position = anchorAt; if (me.rb != null) me.rb.velocity = Vector3.zero; }
-            else if (me.ground != null && me.ground.isGrounded && !me.ground.isSwimming) safeGround = me.transform.position;
+            else if (me.ground != null && me.ground.isGrounded && !me.ground.isSwimming && !FreeCam.Flying) safeGround = me.transform.position;
         }
         if (AutoWalk && Input.GetKeyDown(KeyCode.S)) { AutoWalk = false; Hud.Toast("Auto-walk off"); }
 

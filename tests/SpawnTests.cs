@@ -59,7 +59,7 @@ public class SpawnTests
     }
 
     [Fact]
-    public void AClientRequestInChatSpawnsUnlessRefusedAndIsNeverShown()
+    public void AClientRequestInChatSpawnsUnlessRefusedAHelloIsEchoedAndNeitherIsShown()
     {
         Game.Start();
         TextChat.instance.Receive("Ann", "[trainer] spawn|Lantern|5|0|5");
@@ -67,6 +67,8 @@ public class SpawnTests
         Plugin.AllowClientSpawns.Value = false;
         TextChat.instance.Receive("Ann", "[trainer] spawn|Lantern|9|0|9");
         Assert.Single(Spawned("Lantern"));
+        TextChat.instance.Receive("Bo", "[trainer] hello");
+        Assert.Equal(new[] { "[trainer] echo" }, TextChat.instance.sent);
         Assert.Empty(TextChat.instance.lines);
     }
 
