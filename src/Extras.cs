@@ -30,7 +30,7 @@ internal static class Extras
     /// <summary>Normalized item types to mark (lower case, no spaces).</summary>
     public static HashSet<string> MarkerTypes = new();
 
-    public static string Normalize(string s) => s.Replace(" ", "").ToLowerInvariant();
+    private static string Normalize(string s) => s.Replace(" ", "").ToLowerInvariant();
 
     public static void ReloadMarkers() =>
         MarkerTypes = Plugin.ItemMarkers.Value.Split(',').Select(Normalize).Where(s => s.Length > 0).ToHashSet();

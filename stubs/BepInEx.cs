@@ -133,7 +133,6 @@ namespace BepInEx.Configuration
     {
         readonly ConfigFile file;
         T value;
-        public event EventHandler SettingChanged;
 
         internal ConfigEntry(ConfigFile file, ConfigDefinition definition, T defaultValue, string description)
         {
@@ -147,7 +146,6 @@ namespace BepInEx.Configuration
             {
                 if (Equals(this.value, value)) return;
                 this.value = value;
-                SettingChanged?.Invoke(this, EventArgs.Empty);
                 file.Changed();
             }
         }
