@@ -106,7 +106,7 @@ internal static class Menu
             i => Spawner.IsFavorite(items[i]) ? "★" : "☆", i => Spawner.IsFavorite(items[i]), out int star, "No spawnable items.");
         if (row >= 0) Spawner.Pick(items[row]);
         if (star >= 0) Spawner.ToggleFavorite(items[star]);
-        ui.Hint($"{Plugin.RespawnKey.Value} spawns the last pick again, {Plugin.DeleteKey.Value} deletes the spawned item you look at.");
+        ui.Hint($"{Plugin.SpawnLastKey.Value} spawns the last pick again, {Plugin.DeleteKey.Value} deletes the spawned item you look at.");
     }
 
     private static void Photo(Ui ui)

@@ -31,7 +31,7 @@ public class Plugin : BasePlugin
 
     internal static ManualLogSource L;
 
-    internal static ConfigEntry<KeyCode> MenuKey, FreeCamKey, RespawnKey, TeleportToCamKey;
+    internal static ConfigEntry<KeyCode> MenuKey, FreeCamKey, SpawnLastKey, TeleportToCamKey;
     internal static ConfigEntry<bool> AllowClientSpawns;
     internal static ConfigEntry<int> MaxSpawned;
     internal static ConfigEntry<bool> HostHasTrainer;
@@ -87,7 +87,7 @@ public class Plugin : BasePlugin
         // Section and key names are the stored ids, also used by presets as "Section.Key".
         // Renaming one drops users' saved values. The "Keys" section is never saved in a preset.
         FreeCamKey      = Config.Bind("Keys", "FreeCam",        KeyCode.F2, "Toggle free cam.");
-        RespawnKey      = Config.Bind("Keys", "SpawnLast",      KeyCode.F3, "Spawn the last picked item where you're looking.");
+        SpawnLastKey    = Config.Bind("Keys", "SpawnLast",      KeyCode.F3, "Spawn the last picked item where you're looking.");
         TeleportToCamKey= Config.Bind("Keys", "TeleportToFreeCam", KeyCode.F4, "While in free cam: move your character to the camera and exit free cam.");
         FlyKey          = Config.Bind("Keys", "Fly",            KeyCode.F5, "Fly: free cam that carries your character, through walls.");
         HideHudKey      = Config.Bind("Keys", "HideHud",        KeyCode.F6, "Hide the game's HUD and the trainer's labels (for screenshots).");

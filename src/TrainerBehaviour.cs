@@ -21,7 +21,7 @@ internal class TrainerBehaviour : MonoBehaviour
     {
         if (Down(Plugin.MenuKey)) Menu.Open = !Menu.Open;
         if (Down(Plugin.FreeCamKey)) FreeCam.Toggle();
-        if (Down(Plugin.RespawnKey)) Spawner.SpawnLast();
+        if (Down(Plugin.SpawnLastKey)) Spawner.SpawnLast();
         if (Down(Plugin.TeleportToCamKey)) FreeCam.MoveCharacterToCam();
         if (Down(Plugin.FlyKey)) FreeCam.ToggleFly();
         if (Down(Plugin.HideHudKey)) PhotoMode.SetHudHidden(!PhotoMode.HudHidden);
