@@ -16,7 +16,7 @@ namespace BigWalkTrainer;
 /// </summary>
 internal static class PhotoMode
 {
-    /// <summary>True while the trainer's own labels should stay hidden (read by UI.cs).</summary>
+    /// <summary>True while the trainer's own labels should stay hidden (read by TrainerBehaviour).</summary>
     public static bool HudHidden { get; private set; }
 
     /// <summary>Game UI canvases we turned off, so showing the HUD again only re-enables these.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace BigWalkTrainer;
 
-/// <summary>Shared visual language for every Big Walk trainer surface (menu panel, HUD cards, video panel,
+/// <summary>Shared visual language for every Big Walk trainer surface (menu panel, HUD cards,
 /// toasts, section chrome). One central place so all of our IMGUI UI reads as a single cohesive, native-feeling application.</summary>
 internal static class Theme
 {
