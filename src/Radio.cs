@@ -69,8 +69,7 @@ internal static class Radio
         foreach (var t in WorldScanner.Players)
             if (t.Player == pc) return t.Name;
 
-        var me = WorldScanner.Local();
-        if (pc == me) return "yourself";
+        if (pc == WorldScanner.Local()) return "yourself";
         return "someone";
     }
 
