@@ -14,7 +14,7 @@ internal static class HostDetect
 
     public static void Update()
     {
-        if (!NetworkClient.active) { Detected = helloSent = false; return; }
+        if (!Spawner.InGame) { Detected = helloSent = false; return; }
         if (helloSent || NetworkServer.active || TextChat.instance == null) return;
         TextChat.instance.Send(ChatPatch.Tag + "hello");
         helloSent = true;
