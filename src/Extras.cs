@@ -181,8 +181,7 @@ internal static class Extras
         {
             if (!Mine(__instance)) return;
             if (FreeCam.Active) __result = false;
-            if (__result || FreeCam.Active) return;
-            if (Plugin.AirJumps.Value >= 10 || airJumps < Plugin.AirJumps.Value) { airJumps++; __result = true; }
+            else if (!__result && (Plugin.AirJumps.Value >= 10 || airJumps < Plugin.AirJumps.Value)) { airJumps++; __result = true; }
         }
 
         [HarmonyPatch(typeof(PlayerMover), nameof(PlayerMover.OnLanded)), HarmonyPrefix]

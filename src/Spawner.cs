@@ -80,8 +80,7 @@ internal static class Spawner
     public static void DeleteAimed()
     {
         var go = Extras.Aim(out var hit) ? hit.collider.gameObject : null;
-        if (go == null || !spawned.Any(g => g == go)) { Hud.Toast("That isn't an item the trainer spawned"); return; }
-        spawned.RemoveAll(g => g == go);
+        if (go == null || spawned.RemoveAll(g => g == go) == 0) { Hud.Toast("That isn't an item the trainer spawned"); return; }
         NetworkServer.Destroy(go);
         Hud.Toast("Deleted " + go.name);
     }
